@@ -1,0 +1,11 @@
+namespace ObsaDex.MobileConnect.HttpServer
+{
+    /// <summary>
+    /// Current and minimum versions sent to the phone.
+    /// </summary>
+    public interface IVersionProvider
+    {
+        int GetCurrent();
+        int GetMinimum();
+    }
+}
