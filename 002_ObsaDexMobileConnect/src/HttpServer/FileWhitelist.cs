@@ -7,7 +7,7 @@ namespace ObsaDex.MobileConnect.HttpServer
         bool IsValid(string fileName);
     }
 
-    public class FileWhitelist : IFileWhitelist
+    public class FileWhitelist : IFileWhitelist, IFileAllowList
     {
         private static readonly string[] _validFileTypes = GetValidFileTypes();
 

@@ -48,7 +48,7 @@ namespace ObsaDex.MobileConnect.HttpServer
             _dependencyContainer.RegisterInstance(_provider);
             _dependencyContainer.RegisterInstance<IVersionProvider>(new VersionProvider());
             _dependencyContainer.RegisterInstance<IFileTransferListener>(this);
-            _dependencyContainer.RegisterInstance<IFileAllowList>(new FileAllowList());
+            _dependencyContainer.RegisterInstance<IFileAllowList>(new FileWhitelist());
             _dependencyContainer.RegisterInstance<IIdentifierRepository>(new IdentifierRepository());
             _dependencyContainer.RegisterInstance<ICallSignature>(new CallSignature());
             CertificatePublicKey = certificatePublicKey;
