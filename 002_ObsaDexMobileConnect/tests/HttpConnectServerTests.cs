@@ -167,7 +167,32 @@ namespace ObsaDex.MobileConnect.Tests
             }
 
             Assert.Equal(Path.Combine(Path.GetTempPath(), name), canceledArgs.FilePath);
-            Assert.False(File.Exists(canceledArgs.FilePath));
+            // The listener is told before the partial file is deleted.
+            Assert.True(SpinWait.SpinUntil(() => !File.Exists(canceledArgs.FilePath), 5000));
+        }
+
+        [Fact]
+        public void Listen_OnAPortInUse_RaisesServerError()
+        {
+            var taken = new TcpListener(IPAddress.Any, 0);
+            taken.Start();
+            var fixtureResolver = GlobalDependencyResolver.Instance;
+            ServerErrorEventArgs error = null;
+            try
+            {
+                using (var server = new HttpConnectServer(_fixture.AppId, "Second", "public key", 1024, false))
+                {
+                    server.ServerError += (sender, e) => error = e;
+                    server.Listen(((IPEndPoint)taken.LocalEndpoint).Port);
+                }
+            }
+            finally
+            {
+                GlobalDependencyResolver.Instance = fixtureResolver;
+                taken.Stop();
+            }
+
+            Assert.IsType<SocketException>(error.Exception);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using System.Web.Http;
@@ -135,6 +136,7 @@ namespace ObsaDex.MobileConnect.HttpServer
             }
             catch (AggregateException e) when (e.InnerException is AddressAccessDeniedException ||
                                                e.InnerException is AddressAlreadyInUseException ||
+                                               e.InnerException is SocketException ||
                                                e.InnerException is InvalidOperationException)
             {
                 // Address and startup failures are reported through the ServerError event rather
