@@ -21,7 +21,7 @@ namespace ObsaDex.MobileConnect
         {
             lock (_ids)
             {
-                return id != null && _ids.Contains(id);
+                return _ids.Contains(id);
             }
         }
 
