@@ -12,31 +12,30 @@ namespace ObsaDex.MobileConnect
     {
         private const long _maximumLogSize = 10 * 1024 * 1024;
 
-        private readonly IServerInfoProvider _serverInfoProvider;
         private readonly IFileSystem _fileSystem;
+        private readonly string _directory;
+        private readonly string _logPath;
 
         public RequestLogWriter(IServerInfoProvider serverInfoProvider, IFileSystem fileSystem)
         {
-            _serverInfoProvider = serverInfoProvider;
             _fileSystem = fileSystem;
+            _directory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"ObsaDex\SOLVOFENConnect");
+            _logPath = Path.Combine(_directory, $"SOLVOFENConnect_{serverInfoProvider.GetApplicationId()}.log");
         }
 
         public void Write(string dataToLog)
         {
-            string directory = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            directory = Path.Combine(directory, @"ObsaDex\SOLVOFENConnect");
-            if (!_fileSystem.DirectoryExists(directory))
+            if (!_fileSystem.DirectoryExists(_directory))
             {
-                _fileSystem.CreateDirectory(directory);
+                _fileSystem.CreateDirectory(_directory);
             }
 
-            var logPath = Path.Combine(directory, $"SOLVOFENConnect_{_serverInfoProvider.GetApplicationId()}.log");
-            if (_fileSystem.FileExists(logPath) && _fileSystem.GetFileLength(logPath) > _maximumLogSize)
+            if (_fileSystem.FileExists(_logPath) && _fileSystem.GetFileLength(_logPath) > _maximumLogSize)
             {
-                _fileSystem.DeleteFile(logPath);
+                _fileSystem.DeleteFile(_logPath);
             }
 
-            _fileSystem.AppendAllText(logPath, $"{DateTime.Now:o} {dataToLog}{Environment.NewLine}");
+            _fileSystem.AppendAllText(_logPath, $"{DateTime.Now:o} {dataToLog}{Environment.NewLine}");
         }
     }
 }
