@@ -99,7 +99,7 @@ namespace ExtraSteps
                 {
                     // /X removes the product, /qn shows no UI, and UPGRADINGPRODUCTCODE gives the
                     // package the code of the product replacing it.
-                    var msiexec = new Process
+                    using var msiexec = new Process
                     {
                         StartInfo =
                         {

@@ -24,6 +24,7 @@ namespace ObsaDex.MobileConnect.HttpServer
         private readonly ILoggingAgent _requestLoggingAgent;
         private int _port;
         private readonly IServerInfoProvider _provider;
+        private EventHandler<UnobservedTaskExceptionEventArgs> _unobservedTaskExceptionHandler;
 
         public string CertificatePublicKey { get; }
 
@@ -114,8 +115,9 @@ namespace ObsaDex.MobileConnect.HttpServer
 
             _selfHostServer = new HttpSelfHostServer(_selfHostConfiguration);
 
-            // Each call to Listen adds another handler to this process-wide event.
-            TaskScheduler.UnobservedTaskException += (sender, args) =>
+            // The process-wide handler is swapped on each Listen and removed on Close.
+            TaskScheduler.UnobservedTaskException -= _unobservedTaskExceptionHandler;
+            _unobservedTaskExceptionHandler = (sender, args) =>
             {
                 // Marking the exception observed stops it from being escalated when the task is
                 // finalised.
@@ -127,6 +129,7 @@ namespace ObsaDex.MobileConnect.HttpServer
                     _requestLoggingAgent.Log(args.Exception.ToString());
                 }
             };
+            TaskScheduler.UnobservedTaskException += _unobservedTaskExceptionHandler;
 
             try
             {
@@ -161,6 +164,7 @@ namespace ObsaDex.MobileConnect.HttpServer
         /// </summary>
         public void Close()
         {
+            TaskScheduler.UnobservedTaskException -= _unobservedTaskExceptionHandler;
             _selfHostServer.CloseAsync().Wait();
             _requestLoggingAgent.Stop();
         }

@@ -91,10 +91,10 @@ namespace ObsaDex.MobileConnect.HttpServer.Controllers
                         // On a failed copy the partial file is deleted and the listener told it
                         // was cancelled.
                         Cancel(fullFilePath, transferId);
-                        return new HttpResponseMessage(HttpStatusCode.OK);
+                        return new HttpResponseMessage(HttpStatusCode.InternalServerError);
                     }
 
-                    if(copyTask.IsCompleted)
+                    if(copyTask.Status == TaskStatus.RanToCompletion)
                     {
                         _fileTransferListener.FileWrittenTo(fullFilePath, transferId);
                         return new HttpResponseMessage(HttpStatusCode.OK);
