@@ -23,7 +23,7 @@ namespace ObsaDex.MobileConnect.HttpServer
         private readonly CustomDependencyContainer _dependencyContainer;
         private readonly ILoggingAgent _requestLoggingAgent;
         private int _port;
-        private readonly IServerInfoProvider _provider;
+        private readonly IServerInfoProvider _serverInfoProvider;
         private EventHandler<UnobservedTaskExceptionEventArgs> _unobservedTaskExceptionHandler;
 
         public string CertificatePublicKey { get; }
@@ -46,8 +46,8 @@ namespace ObsaDex.MobileConnect.HttpServer
             // The server registers itself as both listener interfaces, so controller callbacks
             // raise this instance's events.
             _dependencyContainer.RegisterInstance<IServerEventListener>(this);
-            _provider = new ServerInfoProvider(appId, friendlyName, maxImageDimension);
-            _dependencyContainer.RegisterInstance(_provider);
+            _serverInfoProvider = new ServerInfoProvider(appId, friendlyName, maxImageDimension);
+            _dependencyContainer.RegisterInstance(_serverInfoProvider);
             _dependencyContainer.RegisterInstance<IVersionProvider>(new VersionProvider());
             _dependencyContainer.RegisterInstance<IFileTransferListener>(this);
             _dependencyContainer.RegisterInstance<IFileAllowList>(new FileWhitelist());
@@ -59,7 +59,7 @@ namespace ObsaDex.MobileConnect.HttpServer
             {
                 // With logging on, the agent is started here, before Listen, so requests can be
                 // logged as soon as the host opens.
-                _requestLoggingAgent = new LoggingAgent(new TaskFactory(), new RequestLogWriter(_provider, new FileSystem()));
+                _requestLoggingAgent = new LoggingAgent(new TaskFactory(), new RequestLogWriter(_serverInfoProvider, new FileSystem()));
                 _requestLoggingAgent.Start();
             }
             else
@@ -83,12 +83,12 @@ namespace ObsaDex.MobileConnect.HttpServer
 
         public void SetFriendlyName(string friendlyName)
         {
-            _provider.FriendlyName = friendlyName;
+            _serverInfoProvider.FriendlyName = friendlyName;
         }
 
         public void SetMaxImageDimension(int maxDimension)
         {
-            _provider.MaxImageDimension = maxDimension;
+            _serverInfoProvider.MaxImageDimension = maxDimension;
         }
 
         public void Listen(int port)
