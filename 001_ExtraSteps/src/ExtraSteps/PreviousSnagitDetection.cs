@@ -78,8 +78,8 @@ namespace ExtraSteps
                     if (programProductCodeRegistryKey != null)
                     {
                         // Only the value names are read, never the uninstall command itself.
-                        var uninstallString = programProductCodeRegistryKey.GetValueNames();
-                        if (uninstallString.ToList().Contains("UninstallString"))
+                        var valueNames = programProductCodeRegistryKey.GetValueNames();
+                        if (valueNames.ToList().Contains("UninstallString"))
                         {
                             return true;
                         }
