@@ -77,7 +77,7 @@ namespace ObsaDex.MobileConnect.HttpServer.Controllers
 
             using(var contentStream = await Request.Content.ReadAsStreamAsync())
             {
-                // Copies with a 1000000 argument and a total of contentLength; Progress events
+                // Copies contentLength bytes in chunks of up to 1000000 bytes; Progress events
                 // fire while it copies.
                 return await contentStream.CopyStreamAsync(progressStream, contentLength, 1000000)
                 .ContinueWith(copyTask =>
